@@ -39,6 +39,16 @@ namespace ClientLib.Tests
                 + "<property name=\"bfFs\" value=\"" + bfFs + "\"/><property name=\"allPanelConfig\" value=\"" + entries + "\"/></object>";
         }
 
+        /// <summary>A MyClientVideo at the given place that plays the file all day.</summary>
+        public static string Video(string id, string file, int x = 0, int y = 0, int w = 200, int h = 100)
+        {
+            return "<object id=\"" + id + "\" type=\"ClientLib.signlefile.MyClientVideo, ClientLib\">"
+                + "<property name=\"Location\" value=\"" + x + ", " + y + "\"/><property name=\"Size\" value=\"" + w + ", " + h + "\"/>"
+                + "<property name=\"FList\"><list><object type=\"ClientLib.signlefile.ClientSignleFiles, ClientLib\">"
+                + "<property name=\"FilePath\" value=\"" + file + "\"/><property name=\"Volumn\" value=\"80\"/>"
+                + "<property name=\"StartTime\" value=\"00:00:00\"/><property name=\"EndTime\" value=\"23:59:59\"/></object></list></property></object>";
+        }
+
         public static ClientPreviewWin Start(string objects, string start, int w = 640, int h = 360, int x = 0, int y = 0)
         {
             ClientPreviewWin win = new ClientPreviewWin();

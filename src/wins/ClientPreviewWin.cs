@@ -1012,7 +1012,7 @@ namespace ClientLib.wins
                 pictureBox1.Invoke(new InvokeAnyMethod(this.ShowDownLoadFlag), new object[] { s });
                 return;
             }
-            pictureBox1.Visible = false;
+            pictureBox1.Visible = true;
             pictureBox1.BringToFront();
 
         }
