@@ -87,6 +87,33 @@ namespace ClientLib.Tests
             Until(() => false, 200);
         }
 
+        /// <summary>A one-colour PNG in the player's Files/ folder.</summary>
+        public static string Image(string name, System.Drawing.Color color)
+        {
+            using (var bmp = new System.Drawing.Bitmap(16, 16))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                {
+                    g.Clear(color);
+                }
+                string path = ClientLib.objs.ClientGlobalValues.GetRealPath(name, false);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return name;
+        }
+
+        /// <summary>The colour in the middle of what an image shows, or Empty for none.</summary>
+        public static System.Drawing.Color ColorOf(System.Drawing.Image image)
+        {
+            if (image == null)
+            {
+                return System.Drawing.Color.Empty;
+            }
+            var bmp = new System.Drawing.Bitmap(image);
+            return bmp.GetPixel(bmp.Width / 2, bmp.Height / 2);
+        }
+
         /// <summary>The schedule clock's time of day, offset by the given seconds.</summary>
         public static string At(int seconds)
         {

@@ -205,9 +205,8 @@ namespace ClientLib.objs
                     picb = ShowExpandIn();
                     break;
                 default:
-                    // Uses the stored this.picb, so passing null here is harmless; the argument is
-                    // never read.
-                    picb = ShowImage("", null);
+                    // ShowImage returns its argument, so the stored picb is passed to keep it.
+                    picb = ShowImage("", picb);
                     break;
             }
         }

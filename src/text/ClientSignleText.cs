@@ -1,14 +1,15 @@
 using System.Collections.Generic;
 using System.Drawing;
-using ClientLib.objs;
+using ClientLib.signlefile;
 
 namespace ClientLib.text
 {
     /// <summary>
-    /// One scrolling text item: the texts it cycles through, how it scrolls (Option), the frame
-    /// interval in milliseconds (Speed), whether its background is transparent ("是"), and its look.
+    /// One scrolling text item of a single-item control: the texts it cycles through, how it
+    /// scrolls (Option), the frame interval in milliseconds (Speed), whether its background is
+    /// transparent ("是"), and its look.
     /// </summary>
-    public class ClientSignleText : BaseProperty
+    public class ClientSignleText : ClientSignleFiles
     {
         private string _text;
         public string Text
@@ -21,12 +22,6 @@ namespace ClientLib.text
         {
             get { return _textList; }
             set { _textList = value; }
-        }
-        private string _option;
-        public string Option
-        {
-            get { return _option; }
-            set { _option = value; }
         }
         private int _speed = 30;
         public int Speed

@@ -94,10 +94,11 @@ namespace ClientLib.text
             // and StrHeight, which are measured here.
             ResetScrollText();
             SetMoveSpeed();
-            // Only one timing thread is started per instance; later calls to DrawString reuse the
-            // running thread.
+            // Only one timing thread runs per instance; later calls to DrawString reuse it, and
+            // after StopAny the next call starts a new one.
             if (thd == null)
             {
+                isStop = false;
                 thd = new Thread(InitXYPos);
                 thd.IsBackground = true;
                 thd.Start();
