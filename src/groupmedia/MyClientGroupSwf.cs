@@ -89,6 +89,9 @@ namespace ClientLib.groupmedia
             js_timer.Elapsed += new System.Timers.ElapsedEventHandler(this.JsTheTimeOut);
             // js_timer keeps polling until it is stopped. g_timer fires once per pass.
             js_timer.AutoReset = true;
+            // Both timers tick on this control's thread, where the Flash control lives.
+            g_timer.SynchronizingObject = this;
+            js_timer.SynchronizingObject = this;
             if (IsUseVisible)
             {
                 if (IsUseWaitBack)
@@ -257,6 +260,9 @@ namespace ClientLib.groupmedia
                         cur_frame = -1;//表示从0开始
                         js_timer.Interval = 100;//100毫秒判断一次
                         js_timer.AutoReset = true;
+            // Both timers tick on this control's thread, where the Flash control lives.
+            g_timer.SynchronizingObject = this;
+            js_timer.SynchronizingObject = this;
                         js_timer.Start();
                     }
                     else
