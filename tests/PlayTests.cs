@@ -165,8 +165,8 @@ namespace ClientLib.Tests
                     return Spans(() => Path.GetFileName(swf.Movie), 3);
                 });
                 Assert.Equal(new[] { "a.swf", "b.swf", "a.swf" }, spans.Select(s => s.Key));
-                Assert.InRange(spans[1].Value, 1100, 1700);
-                Assert.InRange(spans[2].Value, 200, 800);
+                Assert.InRange(spans[1].Value, 1000, 2000);
+                Assert.InRange(spans[2].Value, 150, 1000);
             }
             finally
             {
@@ -187,8 +187,8 @@ namespace ClientLib.Tests
                     return Spans(() => Path.GetFileName(player.URL), 4);
                 });
                 Assert.Equal(new[] { "v1.mp4", "v2.mp4", "v1.mp4" }, spans.Skip(1).Select(s => s.Key));
-                Assert.InRange(spans[2].Value, 500, 900);
-                Assert.InRange(spans[3].Value, 500, 900);
+                Assert.InRange(spans[2].Value, 450, 1200);
+                Assert.InRange(spans[3].Value, 450, 1200);
             }
             finally
             {

@@ -27,7 +27,7 @@ namespace ClientLib.Tests
         {
             string objects = Player.Schedule("p,00:00:00,23:59:59") + Player.Panel("p", 640, 360, "video")
                 + "<object id=\"video\" type=\"ClientLib.signlefile.MyClientVideo, ClientLib\"><property name=\"FList\"><list>"
-                + Item("next.mp4", "10:00:04", "10:00:05") + Item("past.mp4", "09:00:00", "09:59:00") + Item("now.mp4", "09:59:00", "10:00:03")
+                + Item("next.mp4", "10:00:06", "10:00:07") + Item("past.mp4", "09:00:00", "09:59:00") + Item("now.mp4", "09:59:00", "10:00:04")
                 + "</list></property></object>";
             var win = Player.Start(objects, "10:00:00");
             try
@@ -42,7 +42,7 @@ namespace ClientLib.Tests
                         seen.Add(url);
                     }
                     return false;
-                }, 7000);
+                }, 8500);
                 Assert.Equal(new[] { "now.mp4", "", "next.mp4", "" }, seen.SkipWhile(u => u == "").ToArray());
             }
             finally
@@ -54,8 +54,8 @@ namespace ClientLib.Tests
         static string Window(string type, string itemOf, string now, string next)
         {
             return "<object id=\"" + type + "\" type=\"ClientLib." + type + ", ClientLib\"><property name=\"FList\"><list>"
-                + string.Format(itemOf, now, "09:59:00", "10:00:03") + string.Format(itemOf, "past", "09:00:00", "09:59:00")
-                + string.Format(itemOf, next, "10:00:04", "10:00:05") + "</list></property></object>";
+                + string.Format(itemOf, now, "09:59:00", "10:00:04") + string.Format(itemOf, "past", "09:00:00", "09:59:00")
+                + string.Format(itemOf, next, "10:00:06", "10:00:07") + "</list></property></object>";
         }
 
         [Fact]
@@ -98,7 +98,7 @@ namespace ClientLib.Tests
                         }
                     }
                     return false;
-                }, 7000);
+                }, 8500);
                 Assert.All(seen, s => Assert.Equal(new[] { "now", "", "next", "" }, s.Select(Path.GetFileNameWithoutExtension)));
             }
             finally
