@@ -162,7 +162,10 @@ namespace ClientLib.Tests
                 {
                     AxShockwaveFlash swf = Inner<AxShockwaveFlash>(c);
                     Assert.True(Player.Until(() => !string.IsNullOrEmpty(swf.Movie)));
-                    return Spans(() => Path.GetFileName(swf.Movie), 3);
+                    var passes = Spans(() => Path.GetFileName(swf.Movie), 3);
+                    // The movie loaded when the timed entry ended plays on.
+                    Assert.True(Player.Until(() => swf.CurrentFrame() > 0, 1000));
+                    return passes;
                 });
                 Assert.Equal(new[] { "a.swf", "b.swf", "a.swf" }, spans.Select(s => s.Key));
                 Assert.InRange(spans[1].Value, 1000, 2000);

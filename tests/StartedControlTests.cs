@@ -39,13 +39,21 @@ namespace ClientLib.Tests
                 + "<object id=\"text\" type=\"ClientLib.text.MyClientText, ClientLib\"><property name=\"Size\" value=\"600, 80\"/><property name=\"FList\"><list>"
                 + "<object type=\"ClientLib.text.ClientSignleText, ClientLib\"><property name=\"Option\" value=\"从右到左\"/>"
                 + "<property name=\"TextColor\" value=\"Red\"/><property name=\"TextBackColor\" value=\"Black\"/><property name=\"TextFont\" value=\"DejaVu Sans, 20pt\"/>"
-                + "<property name=\"textList\"><list><value>IIIIIIII</value></list></property>" + AllDay + "</object></list></property></object>";
+                + "<property name=\"textList\"><list><value>IIIIIIII</value></list></property>"
+                + "<property name=\"StartTime\" value=\"09:29:00\"/><property name=\"EndTime\" value=\"09:30:01\"/></object>"
+                + "<object type=\"ClientLib.text.ClientSignleText, ClientLib\"><property name=\"Option\" value=\"从右到左\"/>"
+                + "<property name=\"TextColor\" value=\"Red\"/><property name=\"TextBackColor\" value=\"Black\"/><property name=\"TextFont\" value=\"DejaVu Sans, 20pt\"/>"
+                + "<property name=\"textList\"><list><value>IIIIIIII</value></list></property>"
+                + "<property name=\"StartTime\" value=\"09:30:02\"/><property name=\"EndTime\" value=\"23:59:59\"/></object></list></property></object>";
             var win = Player.Start(objects, "09:30:00");
             try
             {
                 PictureBox box = Player.PanelOf(win).Controls.OfType<MyClientText>().Single().Controls.OfType<PictureBox>().Single();
                 var shot = new Bitmap(box.Width, box.Height);
                 int first = -1;
+                // The second item, after a pause, scrolls as the first did.
+                Assert.True(Player.Until(() => !box.Visible, 3000));
+                Assert.True(Player.Until(() => box.Visible, 3000));
                 Assert.True(Player.Until(() => { box.DrawToBitmap(shot, box.ClientRectangle); first = Red(shot); return first >= 0; }));
                 // Every paint moves the text one step; the scroll thread makes many in this time.
                 Player.Until(() => false, 600);

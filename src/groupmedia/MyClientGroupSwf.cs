@@ -260,9 +260,6 @@ namespace ClientLib.groupmedia
                         cur_frame = -1;//表示从0开始
                         js_timer.Interval = 100;//100毫秒判断一次
                         js_timer.AutoReset = true;
-            // Both timers tick on this control's thread, where the Flash control lives.
-            g_timer.SynchronizingObject = this;
-            js_timer.SynchronizingObject = this;
                         js_timer.Start();
                     }
                     else
