@@ -66,16 +66,18 @@ namespace Spring.Context.Support
             {
                 throw new ArgumentException("No object named '" + name + "' is defined");
             }
-            obj = Activator.CreateInstance(ResolveType(def.GetAttribute("type")));
-            // Registered before its properties are set, so two objects may refer to each other.
-            singletons[name] = obj;
-            Populate(obj, def);
-            return obj;
+            return Build(def, name);
         }
 
-        private object Build(XmlElement def)
+        /// <summary>An object with its properties set; one with an id is registered first, so two
+        /// objects may refer to each other.</summary>
+        private object Build(XmlElement def, string id)
         {
             object obj = Activator.CreateInstance(ResolveType(def.GetAttribute("type")));
+            if (id != null)
+            {
+                singletons[id] = obj;
+            }
             Populate(obj, def);
             return obj;
         }
@@ -160,7 +162,7 @@ namespace Spring.Context.Support
                 case "ref":
                     return GetObject(c.GetAttribute("object"));
                 case "object":
-                    return Build(c);
+                    return Build(c, null);
                 case "list":
                     return BuildList(c, type);
                 default:
