@@ -77,8 +77,8 @@ namespace ClientLib.objs
         }
 
         /// <summary>
-        /// Runs on a timer thread. It advances one step and reschedules until the last step, then
-        /// sets the full image on the PictureBox.
+        /// Runs on the PictureBox's thread. It advances one step and reschedules until the last
+        /// step, then sets the full image on the PictureBox.
         /// </summary>
         void refreshTimer_Elapsed(object s, ElapsedEventArgs e)
         {
@@ -119,6 +119,8 @@ namespace ClientLib.objs
             //参数初始化
             
             this.picb = picb;
+            // Steps tick on the PictureBox's thread: X11 under Mono is not thread-safe.
+            refreshTimer.SynchronizingObject = picb;
             this.type = type;
 
             ntype = type;
@@ -217,8 +219,7 @@ namespace ClientLib.objs
         /// <param name="o"></param>
         private void StartShowImage(object o)
         {
-                // Marshals itself onto the UI thread, because timer callbacks arrive on a
-                // thread-pool thread.
+                // Marshals itself onto the UI thread when called from another thread.
                 if (picb == null)
                 {
                     return;

@@ -93,6 +93,8 @@ namespace ClientLib.objs
             // the next repaint of picb.
             gx = picb.CreateGraphics();
             this.picb = picb;
+            // Frames tick on the PictureBox's thread: X11 under Mono is not thread-safe.
+            refreshTimer.SynchronizingObject = picb;
             this.type = type;
             switch (type)
             {
