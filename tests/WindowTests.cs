@@ -128,8 +128,10 @@ namespace ClientLib.Tests
             }
         }
 
-        [Fact]
-        public void EscapeClosesTheWindowAndStopsEveryControl()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EscapeOrARightClickOnTheLayoutClosesTheWindowAndStopsEveryControl(bool rightClick)
         {
             string objects = Player.Schedule("a,00:00:00,23:59:59") + Player.Panel("a", 1280, 720, "v1", "v2")
                 + Player.Video("v1", "one.mp4") + Player.Video("v2", "two.mp4", 300);
@@ -137,8 +139,16 @@ namespace ClientLib.Tests
             var videos = Player.PanelOf(win).Controls.OfType<MyClientVideo>().ToList();
             var players = videos.Select(v => v.MySPlayer).ToList();
             Assert.True(Player.Until(() => players.All(p => p.URL != "")));
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(win, new object[] { new KeyEventArgs(Keys.Escape) });
+            if (rightClick)
+            {
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(Player.PanelOf(win), new object[] { new MouseEventArgs(MouseButtons.Right, 1, 1000, 600, 0) });
+            }
+            else
+            {
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(win, new object[] { new KeyEventArgs(Keys.Escape) });
+            }
             Assert.True(Player.Until(() => win.IsDisposed, 2000));
             Assert.All(players, p => Assert.Equal("", p.URL));
             Assert.All(videos, v => Assert.True(v.IsDisposed));

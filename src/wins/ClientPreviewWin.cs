@@ -173,6 +173,8 @@ namespace ClientLib.wins
             }
 
             myPanel.pw = this;
+            // The panel covers the window, so a right-click on it closes the window too.
+            myPanel.MouseDown += new MouseEventHandler(PreviewWin_MouseDown);
 
             bool isEmerg = false;
             // Centre the panel on the primary screen, or pin it to 0 when it is larger. For
@@ -338,6 +340,8 @@ namespace ClientLib.wins
                 myPanel = (MyClientPanel)context.GetObject(myPanelName);
             }
             myPanel.pw = this;
+            // The panel covers the window, so a right-click on it closes the window too.
+            myPanel.MouseDown += new MouseEventHandler(PreviewWin_MouseDown);
 
 
             IList<ClientBaseControl> cbl = myPanel.CtrlList;
