@@ -104,11 +104,13 @@ namespace ClientLib.Tests
         [Fact]
         public void PastTheLastEndRepeatStartsOverAndContinuousModeStops()
         {
-            var win = Player.Start(TwoPanels("a,10:00:00,10:00:01;b,10:00:01,10:00:02"), "10:00:03");
+            // Started early in a second, b's switch timer fires while the whole-second clock
+            // still reads just before b's end.
+            Player.Until(() => DateTime.Now.Millisecond < 100, 1500);
+            var win = Player.Start(TwoPanels("a,10:00:00,10:00:02;b,10:00:02,10:00:04"), "10:00:03");
             try
             {
-                Assert.Equal("a", Shown(win));
-                Assert.True(Player.Until(() => Shown(win) == "b", 3000));
+                Assert.Equal("b", Shown(win));
                 Assert.True(Player.Until(() => Shown(win) == "a", 3000));
             }
             finally

@@ -570,9 +570,10 @@ namespace ClientLib.wins
 
             DateTime dt = GetPreViewCurTime();
 
-            // Past the last end time. Without repeat, nothing plays. With repeat, the clock offset
-            // is reset so that the schedule starts again from MinTime.
-            if (dt >= MaxTime)
+            // Past the last end time, or wrapped above at the end of the last entry while the
+            // whole-second clock still reads a fraction before it. Without repeat, nothing plays.
+            // With repeat, the clock offset is reset so that the schedule starts again from MinTime.
+            if (dt >= MaxTime || cur_index == -1 && context == null)
             {
                 if (!isRepeat)
                 {
