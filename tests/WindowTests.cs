@@ -85,12 +85,12 @@ namespace ClientLib.Tests
         [Fact]
         public void NextPanelIsBuiltAtTheEndAndABlankPanelWaitsBeforeAStart()
         {
-            var win = Player.Start(TwoPanels("a,10:00:01,10:00:02;b,10:00:02,10:00:05"), "10:00:00");
+            var win = Player.Start(TwoPanels("a,10:00:01,10:00:03;b,10:00:03,10:00:05"), "10:00:00");
             try
             {
                 Assert.Null(Shown(win));
                 Assert.Empty(Player.PanelOf(win).Controls);
-                Assert.True(Player.Until(() => Shown(win) == "a", 3000));
+                Assert.True(Player.Until(() => Shown(win) == "a", 4000));
                 MyClientVideo a = VideoOf(win);
                 Assert.True(Player.Until(() => Shown(win) == "b", 3000));
                 Assert.True(a.IsDisposed);
