@@ -101,6 +101,62 @@ namespace ClientLib.Tests
             });
         }
 
+        static string Tone(Color c)
+        {
+            return c.R >= c.G && c.R >= c.B ? "Red" : c.G >= c.B ? "Lime" : "Blue";
+        }
+
+        /// <summary>
+        /// The first step of an effect is drawn at once over the image shown before: the part of
+        /// the new image (red above blue) that enters from the effect's side.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "上", 500, 75, "Blue")]
+        [InlineData(false, "左上", 80, 50, "Blue")]
+        [InlineData(false, "右上", 916, 50, "Blue")]
+        [InlineData(false, "左下", 80, 550, "Red")]
+        [InlineData(false, "右下", 916, 550, "Red")]
+        [InlineData(true, "上", 500, 4, "Blue")]
+        [InlineData(true, "左上", 500, 7, "Lime")]
+        public void EffectSlidesInFromItsSideOverThePreviousImage(bool set, string effect, int x, int y, string tone)
+        {
+            using (var bmp = new Bitmap(16, 16))
+            {
+                using (var g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(Color.Red);
+                    g.FillRectangle(Brushes.Blue, 0, 8, 16, 8);
+                }
+                bmp.Save(ClientGlobalValues.GetRealPath("effect-redblue.png", false), System.Drawing.Imaging.ImageFormat.Png);
+            }
+            string lime = Player.Image("effect-lime.png", Color.Lime);
+            var form = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual, Location = Point.Empty, Size = new Size(1000, 600) };
+            var box = new PictureBox { Dock = DockStyle.Fill, SizeMode = PictureBoxSizeMode.StretchImage };
+            form.Controls.Add(box);
+            form.Show();
+            try
+            {
+                Func<string, PictureBox, string, PictureBox> show = set
+                    ? (Func<string, PictureBox, string, PictureBox>)new ImageOptionsx().ShowImageByAny
+                    : new ImageOptions(ClientGlobalValues.GetRealPath("", false)).ShowImageByAny;
+                show(lime, box, "直接显示");
+                Assert.True(Player.Until(() => box.Image != null && Tone(Player.ColorOf(box.Image)) == "Lime"));
+                show("effect-redblue.png", box, effect);
+                var shot = new Bitmap(box.Width, box.Height);
+                using (var g = Graphics.FromImage(shot))
+                {
+                    g.CopyFromScreen(box.PointToScreen(Point.Empty), Point.Empty, box.Size);
+                }
+                Assert.Equal(tone, Tone(shot.GetPixel(x, y)));
+                // The image shown before stays whole until the last step replaces it.
+                Assert.Equal("Lime", Tone(Player.ColorOf(box.Image)));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Fact]
         public void VideoVolumeIsScaledAndMutedInAnEmergencyItIsNotPartOf()
         {

@@ -166,7 +166,7 @@ namespace ClientLib.groupimg
             List<ClientListGroupImage> tlist = new List<ClientListGroupImage>();
             // imgFilesx is a comma-separated list of paths, each compared with an exact,
             // case-sensitive match against ImgList FilePath. For example, "a.jpg,b.jpg" selects at
-            // most those two entries.
+            // most those two entries; a path found again in a later group is not taken twice.
             string[] strx = imgFilesx.Split(',');
             foreach (ClientGroupImageFile cgif in FList)
             {
@@ -175,7 +175,7 @@ namespace ClientLib.groupimg
                     //存储到list
                     foreach (string strz in strx)
                     {
-                        if (strz.Equals(clgi.FilePath))
+                        if (strz.Equals(clgi.FilePath) && !tlist.Exists(t => strz.Equals(t.FilePath)))
                         {
                             tlist.Add(clgi);
                             // Stops searching as soon as every name has been matched. The list

@@ -58,10 +58,10 @@ namespace ClientLib.objs
             };
         }
         /// <summary>
-        /// This overload sets only the path. The timer and types stay null, so ShowImageByAny would
-        /// fail on an instance built this way.
+        /// Sets up the timer and types as the default constructor does, with another path.
         /// </summary>
         public ImageOptions(string filePath)
+            : this()
         {
             this.filePath = filePath;
         }
@@ -102,7 +102,8 @@ namespace ClientLib.objs
         {
             try
             {
-                if (show_img != null)
+                // The image the PictureBox still shows stays until the final step replaces it.
+                if (show_img != null && show_img != picb.Image)
                 {
                     show_img.Dispose();
                 }
@@ -113,8 +114,16 @@ namespace ClientLib.objs
             show_img = ClientGlobalValues.GetImageFromFile(filePath + filename);
             // Scaled copy matching the control size; every wipe effect clones rectangles from it,
             // not from the original image.
+            if (other_show_bitmap != null)
+            {
+                other_show_bitmap.Dispose();
+            }
             other_show_bitmap = new Bitmap(show_img, picb.Width, picb.Height);
 
+            if (gx != null)
+            {
+                gx.Dispose();
+            }
             gx = picb.CreateGraphics();
             //参数初始化
             
@@ -293,7 +302,12 @@ namespace ClientLib.objs
             {
                 try
                 {
+                    Image old = picb.Image;
                     picb.Image = show_img;
+                    if (old != null && old != show_img)
+                    {
+                        old.Dispose();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -438,9 +452,8 @@ namespace ClientLib.objs
                 int y = (int)((wspeed - fors_i) * height);
                 using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(0, y, picb.Width, picb.Height - y), other_show_bitmap.PixelFormat))
                 {
-                    // The source is cut from y down, but it is drawn at -y, so the visible part
-                    // sits above the control area until the final step.
-                    gx.DrawImageUnscaled(ScaledBitmap, 0, -y);
+                    // The part from y down is drawn at the top, so it slides in from above.
+                    gx.DrawImageUnscaled(ScaledBitmap, 0, 0);
                     ScaledBitmap.Dispose();
                 }
             }
@@ -486,7 +499,7 @@ namespace ClientLib.objs
 
                 using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(x, y, picb.Width - x, picb.Height - y), other_show_bitmap.PixelFormat))
                 {
-                    gx.DrawImage(ScaledBitmap, 0, -y);
+                    gx.DrawImage(ScaledBitmap, 0, 0);
                     // Each frame of this effect adds a 10ms pause on the UI thread.
                     System.Threading.Thread.Sleep(10);
                     ScaledBitmap.Dispose();
@@ -511,7 +524,7 @@ namespace ClientLib.objs
                 int hvalue =  (int)((wspeed - fors_i) * height);
                 using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(0, hvalue, picb.Width - wst, picb.Height - hvalue), other_show_bitmap.PixelFormat))
                 {
-                    gx.DrawImageUnscaled(ScaledBitmap, wst, -hvalue);
+                    gx.DrawImageUnscaled(ScaledBitmap, wst, 0);
                     ScaledBitmap.Dispose();
                 }
             }
@@ -533,7 +546,7 @@ namespace ClientLib.objs
                 int wst = (int)((wspeed - fors_i) * width);
                 int hvalue =  (int)((wspeed - fors_i) * height);
                 
-                using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(wst, hvalue, picb.Width-wst, picb.Height-hvalue), other_show_bitmap.PixelFormat))
+                using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(wst, 0, picb.Width-wst, picb.Height-hvalue), other_show_bitmap.PixelFormat))
                 {
                     gx.DrawImageUnscaled(ScaledBitmap, 0, hvalue);
                     ScaledBitmap.Dispose();
@@ -556,7 +569,7 @@ namespace ClientLib.objs
             {
                 int wst = (int)((wspeed - fors_i) * width);
                 int hvalue = (int)((wspeed - fors_i) * height);
-                using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(0, hvalue, picb.Width - wst, picb.Height - hvalue), other_show_bitmap.PixelFormat))
+                using (Bitmap ScaledBitmap = other_show_bitmap.Clone(new Rectangle(0, 0, picb.Width - wst, picb.Height - hvalue), other_show_bitmap.PixelFormat))
                 {
                     gx.DrawImageUnscaled(ScaledBitmap, wst, hvalue);
                     ScaledBitmap.Dispose();

@@ -74,8 +74,7 @@ namespace ClientLib.objs
                 refreshTimer.Start();
                 return;
             }
-            try { picb.Image = show_img; }
-            catch (Exception ) { }
+            ShowImage("", picb);
         }
         /// <summary>
         /// 所有需的图片播放方法
@@ -85,12 +84,25 @@ namespace ClientLib.objs
         /// <param name="type">加载的类型</param>
         public PictureBox ShowImageByAny(string filename, PictureBox picb, string type)
         {
+            // The image the PictureBox still shows stays until ShowImage replaces it.
+            if (show_img != null && show_img != picb.Image)
+            {
+                show_img.Dispose();
+            }
             show_img = ClientGlobalValues.GetImageFromFile(filePath + filename);
             // Bitmap pre-scaled to the control size so the slide effects can clip rectangles in
             // control coordinates.
+            if (other_show_bitmap != null)
+            {
+                other_show_bitmap.Dispose();
+            }
             other_show_bitmap = new System.Drawing.Bitmap(show_img, picb.Width, picb.Height);
             // Graphics from CreateGraphics draws straight onto the screen and is overwritten by
             // the next repaint of picb.
+            if (gx != null)
+            {
+                gx.Dispose();
+            }
             gx = picb.CreateGraphics();
             this.picb = picb;
             // Frames tick on the PictureBox's thread: X11 under Mono is not thread-safe.
@@ -222,8 +234,13 @@ namespace ClientLib.objs
             try
             {
                 // Sets this.picb, not the picb argument, so it shows the image loaded by the last
-                // ShowImageByAny.
+                // ShowImageByAny; the image shown before is released.
+                Image old = this.picb.Image;
                 this.picb.Image = show_img;
+                if (old != null && old != show_img)
+                {
+                    old.Dispose();
+                }
             }
             catch (Exception ex)
             {
@@ -378,10 +395,9 @@ namespace ClientLib.objs
             try
             {
                 int i = (int)((wspeed - fors_i) * height);
-                // Crops from row i and draws at -i, so the image's top is drawn i rows above the
-                // control.
+                // Crops from row i and draws it at the top, so the image slides in from above.
                 System.Drawing.Bitmap bt = other_show_bitmap.Clone(new Rectangle(0, i, picb.Width, picb.Height - i), other_show_bitmap.PixelFormat);
-                gx.DrawImage(bt, 0, -i);
+                gx.DrawImage(bt, 0, 0);
                 bt.Dispose();
             }
             catch (Exception ex)
@@ -417,10 +433,10 @@ namespace ClientLib.objs
             try
             {
                 // e is the hidden width and p the hidden height; at fors_i == wspeed both are 0
-                // and the clone rectangle has zero width.
+                // and the whole image is shown.
                 int e = (int)((wspeed - fors_i) * width);
                 int p = (int)((wspeed - fors_i) * height);
-                System.Drawing.Bitmap bt = other_show_bitmap.Clone(new Rectangle(picb.Width - e, p, e, picb.Height - p), other_show_bitmap.PixelFormat);
+                System.Drawing.Bitmap bt = other_show_bitmap.Clone(new Rectangle(e, p, picb.Width - e, picb.Height - p), other_show_bitmap.PixelFormat);
                 gx.DrawImage(bt, 0, 0);
                 Thread.Sleep(refresh_time);
                 bt.Dispose();
