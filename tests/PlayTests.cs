@@ -214,24 +214,63 @@ namespace ClientLib.Tests
             AxShockwaveFlash.FrameLength = 50;
             try
             {
-                var spans = Run(Single("groupmedia.MyClientGroupSwf", Group("", Entry("GroupSwf/a.swf", 1), Entry("GroupSwf/b.swf", 3, "0.4"))), c =>
+                var spans = Run(Single("groupmedia.MyClientGroupSwf", Group("", Entry("GroupSwf/a.swf", 2), Entry("GroupSwf/b.swf", 3, "0.4"))), c =>
                 {
                     AxShockwaveFlash swf = Inner<AxShockwaveFlash>(c);
                     Assert.True(Player.Until(() => !string.IsNullOrEmpty(swf.Movie)));
-                    var passes = Spans(() => Path.GetFileName(swf.Movie), 3);
+                    string last = null;
+                    int lastFrame = 0;
+                    bool replayed = false;
+                    var passes = Spans(() =>
+                    {
+                        string movie = Path.GetFileName(swf.Movie);
+                        replayed |= movie == "a.swf" && last == movie && swf.CurrentFrame() < lastFrame;
+                        last = movie;
+                        lastFrame = swf.CurrentFrame();
+                        return movie;
+                    }, 3);
+                    // The entry played to its end runs again for its second pass.
+                    Assert.True(replayed);
                     // The movie loaded when the timed entry ended plays on.
                     Assert.True(Player.Until(() => swf.CurrentFrame() > 0, 1000));
                     return passes;
                 });
                 Assert.Equal(new[] { "a.swf", "b.swf", "a.swf" }, spans.Select(s => s.Key));
                 Assert.InRange(spans[1].Value, 1000, 2000);
-                Assert.InRange(spans[2].Value, 150, 1000);
+                Assert.InRange(spans[2].Value, 300, 1500);
             }
             finally
             {
                 AxShockwaveFlash.Frames = 20;
                 AxShockwaveFlash.FrameLength = 100;
             }
+        }
+
+        [Fact]
+        public void FlashPlaylistStoppedWithAPassTickStillQueuedStaysStopped()
+        {
+            Run(Single("groupmedia.MyClientGroupSwf", Group("", Entry("GroupSwf/a.swf", 1, "0.3"), Entry("GroupSwf/b.swf", 1))), c =>
+            {
+                AxShockwaveFlash swf = Inner<AxShockwaveFlash>(c);
+                Assert.True(Player.Until(() => (swf.Movie ?? "").EndsWith("a.swf")));
+                // The pass ends while this thread is busy, so its tick waits in the queue.
+                System.Threading.Thread.Sleep(500);
+                ((ClientBaseControl)c).StopPlay("");
+                Player.Until(() => false, 300);
+                Assert.EndsWith("a.swf", swf.Movie);
+                return 0;
+            });
+        }
+
+        [Fact]
+        public void EmptyVideoPlaylistPlaysNothing()
+        {
+            Run(Single("groupmedia.MyClientGroupVideo", Group("")), c =>
+            {
+                Player.Until(() => false, 500);
+                Assert.Equal("", Inner<AxWindowsMediaPlayer>(c).URL);
+                return 0;
+            });
         }
 
         [Fact]

@@ -100,6 +100,13 @@ namespace ClientLib.Tests
                     return false;
                 }, 8500);
                 Assert.All(seen, s => Assert.Equal(new[] { "now", "", "next", "" }, s.Select(Path.GetFileNameWithoutExtension)));
+                // Started again, each plays its list from the first item.
+                ClientLib.objs.ClientGlobalValues.sec -= (ClientLib.objs.ClientGlobalValues.GetCurTime() - new DateTime(1970, 1, 1, 10, 0, 1)).TotalSeconds;
+                foreach (ClientLib.objs.ClientBaseControl c in panel.Controls)
+                {
+                    c.StartPlay(win, panel, "");
+                }
+                Assert.True(Player.Until(() => shows.All(show => show() == "now"), 2000));
             }
             finally
             {

@@ -74,6 +74,7 @@ namespace ClientLib.groupimg
             x_cp = myp;
             // The start arguments are kept so that playback can restart after a linked set ends.
             x_par = obj;
+            list_index = -1;
             if (FList.Count > 0)
             {
                 SortList();

@@ -34,6 +34,11 @@ namespace ClientLib.groupmedia
         private double playSt = 0;
         //使用js判断播放次数时要使用的当前帧数
         private int cur_frame = 0;
+        /// <summary>
+        /// When the timers were last stopped; a tick raised before then and still queued for this
+        /// thread is dropped.
+        /// </summary>
+        private DateTime stopTime;
 
         protected override void Dispose(bool disposing)
         {
@@ -121,12 +126,12 @@ namespace ClientLib.groupmedia
                     g_timer.Stop();
                     js_timer.Stop();
                     t_time.Stop();
+                    stopTime = DateTime.Now;
                     MySwf.Stop();
                     if (IsUseVisible)
                     {
-                        // The Flash control is only removed and dropped here, not disposed. A
-                        // later tick would then reach a null MySwf.
                         this.Controls.Remove(MySwf);
+                        MySwf.Dispose();
                         MySwf = null;
                     }
                     if (IsUseStopBack)
@@ -171,6 +176,7 @@ namespace ClientLib.groupmedia
                         MySwf.Visible = false;
                         g_timer.Stop();
                         js_timer.Stop();
+                        stopTime = DateTime.Now;
                         MySwf.Stop();
                     }
                 }
@@ -192,6 +198,7 @@ namespace ClientLib.groupmedia
                     // ticks cannot count passes for the new list.
                     g_timer.Stop();
                     js_timer.Stop();
+                    stopTime = DateTime.Now;
                     ClientGroupMediaSwf cgs = (ClientGroupMediaSwf)obj;
                     gList = cgs.GList;
                     //采用这种方式实现播放
@@ -228,21 +235,21 @@ namespace ClientLib.groupmedia
                     ClientListGroupMediaSwf cgms = gList[list_index];
                     try
                     {
-                        // A count that fails to read falls back to one pass.
-                        all_cs = cgms.PlayCount;
+                        // A count that fails to read, or is below one, falls back to one pass.
+                        all_cs = Math.Max(cgms.PlayCount, 1);
                     }
                     catch (Exception)
                     {
                         all_cs = 1;
                     }
                     playSt = ClientGlobalValues.GetTimesFromStr(cgms.PlayTime);
-                    if (cgms.FilePath.EndsWith(".flv"))
+                    if (cgms.FilePath.EndsWith(".flv", StringComparison.OrdinalIgnoreCase))
                     {
                         // .flv files are played through flvplayer.swf with the path relative to
                         // GroupSwf. Any other extension gets an empty movie path.
                         cur_path = ClientGlobalValues.GetRealPath("GroupSwf/flvplayer.swf?file=" + Regex.Replace(cgms.FilePath, "^GroupSwf/", ""), isEmerg);
                     }
-                    else if (cgms.FilePath.EndsWith(".swf"))
+                    else if (cgms.FilePath.EndsWith(".swf", StringComparison.OrdinalIgnoreCase))
                     {
                         cur_path = ClientGlobalValues.GetRealPath(cgms.FilePath, isEmerg);
                     }
@@ -321,6 +328,10 @@ namespace ClientLib.groupmedia
         {
             // One fixed-length pass has finished. If more passes are needed, the movie is rewound
             // to frame 0 and timed again.
+            if (e.SignalTime < stopTime)
+            {
+                return;
+            }
             cur_cs++;
             if (all_cs.Equals(cur_cs))
             {
@@ -344,8 +355,12 @@ namespace ClientLib.groupmedia
             try
             {
                 // A pass is counted when the movie reaches its last frame or when the frame number
-                // goes backwards, meaning the movie looped. Because cur_frame is reset to -1
-                // afterwards, the same end frame is not counted again on the next poll.
+                // goes backwards, meaning the movie looped. The movie does not loop by itself, so
+                // it is rewound for the next pass.
+                if (e.SignalTime < stopTime)
+                {
+                    return;
+                }
                 if (MySwf.CurrentFrame().Equals(MySwf.TotalFrames)
                     || MySwf.CurrentFrame() <= cur_frame)
                 {
@@ -358,6 +373,11 @@ namespace ClientLib.groupmedia
                         js_timer.Stop();
                         //播放下一个
                         PlayList("");
+                    }
+                    else
+                    {
+                        MySwf.GotoFrame(0);
+                        MySwf.Play();
                     }
                 }
                 else

@@ -104,6 +104,7 @@ namespace ClientLib.groupmedia
                 if (IsUseVisible)
                 {
                     Controls.Remove(MySPlayer);
+                    MySPlayer.Dispose();
                     MySPlayer = null;
                 }
                 
@@ -239,8 +240,8 @@ namespace ClientLib.groupmedia
                     try
                     {
                         // PlayCount is handed to the player as its native loop count in the
-                        // untimed branch.
-                        all_cs = detFile.PlayCount;
+                        // untimed branch; a count below one plays once.
+                        all_cs = Math.Max(detFile.PlayCount, 1);
                     }
                     catch (Exception)
                     {
@@ -297,14 +298,17 @@ namespace ClientLib.groupmedia
                 }
                 else
                 {
-                    // This runs only on an empty list (index 0 is not less than Count 0). It then
-                    // calls PlayList again recursively.
+                    // This runs only on an empty list (index 0 is not less than Count 0), which
+                    // then plays nothing.
                     cur_cs = 0;
                     all_cs = 1;
                     list_index = 0;
                     isUseStop = false;
                     g_timer.Stop();
-                    PlayList("x");
+                    if (gList.Count > 0)
+                    {
+                        PlayList("x");
+                    }
                 }
             }
         }
@@ -467,7 +471,7 @@ namespace ClientLib.groupmedia
                     {
                         MySPlayer.settings.mute = false;
                     }
-                    else
+                    else if (detFile != null)
                     {
                         {
                             // detFile is null until PlayList has chosen an item.
@@ -484,6 +488,10 @@ namespace ClientLib.groupmedia
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                g_timer.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -59,8 +59,9 @@ namespace ClientLib.muti
         public override void StartPlay(object pw, object myp, object obj)
         {
             this.pw = (ClientPreviewWin)pw;
-            // FList must already be set, or this throws. An empty list never starts the timer and
-            // never calls StopPlay.
+            // Every start plays the list from its first item. FList must already be set, or this
+            // throws. An empty list never starts the timer and never calls StopPlay.
+            list_index = -1;
             if (FList.Count > 0)
             {
                 SortList();

@@ -128,6 +128,7 @@ namespace ClientLib.muti
                 if (IsUseVisible)
                 {
                     Controls.Remove(MyPlayer);
+                    MyPlayer.Dispose();
                     MyPlayer = null;
                 }
                 if (IsUseStopBack)
@@ -226,7 +227,11 @@ namespace ClientLib.muti
                     MyPlayer.settings.mute = false;
                     return;
                 }
-                MyPlayer.settings.volume = (int)(cex.Volumn * (ClientGlobalValues.VolumPer * .01));
+                // cex is null until PlayDet has run.
+                if (cex != null)
+                {
+                    MyPlayer.settings.volume = (int)(cex.Volumn * (ClientGlobalValues.VolumPer * .01));
+                }
             }
         }
 

@@ -53,6 +53,7 @@ namespace ClientLib.signlefile
         public override void StartPlay(object pw, object myp, object obj)
         {
             this.pw = (ClientPreviewWin)pw;
+            list_index = -1;
             if (FList.Count > 0)
             {
                 SortList();

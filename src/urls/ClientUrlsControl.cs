@@ -85,6 +85,7 @@ namespace ClientLib.urls
             this.pw = (ClientPreviewWin)pw;
             // FList must be set before this call, because a null list throws here. An empty list
             // starts nothing.
+            list_index = -1;
             if (FList.Count > 0)
             {
                 SortList();
