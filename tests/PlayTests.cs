@@ -355,5 +355,51 @@ namespace ClientLib.Tests
                 return 0;
             });
         }
+
+        /// <summary>With IsUseVisible, a stop releases the player and leaves nothing that uses it.</summary>
+        [Theory]
+        [InlineData("signlefile.MyClientVideo", "clip.mp4")]
+        [InlineData("signlefile.MyClientSwf", "Swf/movie.swf")]
+        [InlineData("urls.MyClientWeb", null)]
+        public void StopWithIsUseVisibleReleasesThePlayer(string type, string file)
+        {
+            ClientBaseControl.IsUseVisible = true;
+            try
+            {
+                Run(Single(type, file == null ? Url("notice.html", "<property name=\"IsUseTools\" value=\"true\"/>") : File(file)), c =>
+                {
+                    Control player = c.Controls.OfType<Control>().Single(p => !(p is Button));
+                    Assert.True(Player.Until(() => player.Visible && c.Visible));
+                    ((ClientBaseControl)c).StopPlay("");
+                    Assert.True(player.IsDisposed);
+                    Assert.DoesNotContain(c.Controls.OfType<Button>(), b => b.Visible);
+                    if (player is WebBrowser)
+                    {
+                        // A page that finishes loading only now.
+                        typeof(WebBrowser).GetMethod("OnDocumentCompleted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(player, new object[] { new WebBrowserDocumentCompletedEventArgs(new Uri("about:blank")) });
+                    }
+                    return 0;
+                });
+            }
+            finally
+            {
+                ClientBaseControl.IsUseVisible = false;
+            }
+        }
+
+        /// <summary>A volume change before anything has played leaves the players as they are.</summary>
+        [Theory]
+        [InlineData(typeof(MyClientVideo))]
+        [InlineData(typeof(MyClientSVideo))]
+        [InlineData(typeof(MyClientGroupVideo))]
+        [InlineData(typeof(ClientLib.muti.MyMediaPlayer))]
+        public void VolumeIsReappliedOnlyOnceSomethingPlays(Type type)
+        {
+            using (var c = (ClientBaseControl)Activator.CreateInstance(type))
+            {
+                c.OpenVoilum(50);
+            }
+        }
     }
 }

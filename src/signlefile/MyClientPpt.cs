@@ -135,6 +135,7 @@ namespace ClientLib.signlefile
                 }
                 else
                 {
+                    t_time.Stop();
                     oDocument = null;
 
                     // When IsUseVisible is set, the browser is removed and disposed and MyWeb is

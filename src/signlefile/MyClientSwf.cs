@@ -119,6 +119,7 @@ namespace ClientLib.signlefile
                     if (IsUseVisible)
                     {
                         this.Controls.Remove(MySwf);
+                        MySwf.Dispose();
                         MySwf = null;
                     }
 
@@ -203,9 +204,8 @@ namespace ClientLib.signlefile
                     this.MySwf.Dock = System.Windows.Forms.DockStyle.Fill;
 
                     string fpath = "";
-                    // The extension check is case-sensitive, so a name ending in .FLV falls
-                    // through to the empty path.
-                    if (cSignleFiles.FilePath.EndsWith(".flv"))
+                    // The extension check ignores case, so a name ending in .FLV plays too.
+                    if (cSignleFiles.FilePath.EndsWith(".flv", StringComparison.OrdinalIgnoreCase))
                     {
                         
                         fpath = ClientGlobalValues.GetRealPath("Swf/flvplayer.swf",isEmerg);
@@ -213,9 +213,11 @@ namespace ClientLib.signlefile
                         // that folder. For example, Swf/a.flv becomes file=a.flv.
                         this.MySwf.FlashVars = "file=" + System.Text.RegularExpressions.Regex.Replace(cSignleFiles.FilePath, "^Swf/", "");
                     }
-                    else if (cSignleFiles.FilePath.EndsWith(".swf"))
+                    else if (cSignleFiles.FilePath.EndsWith(".swf", StringComparison.OrdinalIgnoreCase))
                     {
                         fpath = ClientGlobalValues.GetRealPath(cSignleFiles.FilePath,isEmerg);
+                        // A movie gets none of the variables an earlier video passed to the player.
+                        this.MySwf.FlashVars = "";
                     }
                     else
                     {

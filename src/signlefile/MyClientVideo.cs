@@ -55,10 +55,11 @@ namespace ClientLib.signlefile
                 MySPlayer.URL = null;
                 if (IsUseVisible)
                 {
-                    // With IsUseVisible the player is removed and nulled, so every later call on
+                    // With IsUseVisible the player is removed and released, so every later call on
                     // this control skips its body through the null checks and the control cannot
                     // play again.
                     Controls.Remove(MySPlayer);
+                    MySPlayer.Dispose();
                     MySPlayer = null;
                 }
                 if (IsUseStopBack)
@@ -183,13 +184,16 @@ namespace ClientLib.signlefile
                     return;
                 }
                 // A null argument only unmutes and keeps the current volume; any other argument
-                // recomputes the volume from cex and leaves mute unchanged.
+                // recomputes the volume from cex, once Play has set it, and leaves mute unchanged.
                 if (s == null)
                 {
                     MySPlayer.settings.mute = false;
                     return;
                 }
-                MySPlayer.settings.volume = (int)(cex.Volumn * (ClientGlobalValues.VolumPer * .01));
+                if (cex != null)
+                {
+                    MySPlayer.settings.volume = (int)(cex.Volumn * (ClientGlobalValues.VolumPer * .01));
+                }
             }
         }
     }

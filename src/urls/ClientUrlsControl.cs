@@ -21,7 +21,7 @@ namespace ClientLib.urls
 
         private List<ClientSignleUrl> _flist = null;
         //执行程序
-        private Timer t_time;
+        protected Timer t_time;
 
         #endregion
 

@@ -66,6 +66,7 @@ namespace ClientLib.urls
                
 
                 BackColor = Color.Black;
+                t_time.Stop();
                 MySPlayer.Ctlcontrols.stop();
                 MySPlayer.URL = null;
 
@@ -74,6 +75,7 @@ namespace ClientLib.urls
                     Controls.Remove(MySPlayer);
                     // Once the player has been removed, this control ignores every later Play,
                     // Pause or volume call.
+                    MySPlayer.Dispose();
                     MySPlayer = null;
                 }
 
@@ -170,8 +172,10 @@ namespace ClientLib.urls
         {
             // A click on the video opens TmWin as a modal dialog. This blocks this UI thread until
             // the dialog closes.
-            var tmw = new TmWin();
-            tmw.ShowDialog();
+            using (var tmw = new TmWin())
+            {
+                tmw.ShowDialog();
+            }
         }
 
        public override void CloseVoilum(object s)
@@ -203,7 +207,7 @@ namespace ClientLib.urls
                    {
                        MySPlayer.settings.mute = false;
                    }
-                   else
+                   else if (cex != null)
                    {
                        // cex is null until Play has run at least once.
                        MySPlayer.settings.volume = (int)(cex.Volumn *

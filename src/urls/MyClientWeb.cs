@@ -126,6 +126,7 @@ namespace ClientLib.urls
                 }
                 else
                 {
+                    t_time.Stop();
                     // The page is cleared before the browser may be removed, so any page script
                     // stops.
                     this.MyWeb.Url = new Uri("about:blank");
@@ -133,9 +134,12 @@ namespace ClientLib.urls
                     if (IsUseVisible)
                     {
                         this.Controls.Remove(MyWeb);
-                        // After MyWeb is set to null, Play and Pause do nothing until the control
-                        // is created again.
+                        // After MyWeb is released and set to null, Play and Pause do nothing until
+                        // the control is created again, and its back and forward buttons go.
+                        MyWeb.Dispose();
                         MyWeb = null;
+                        this.button1.Visible = false;
+                        this.button2.Visible = false;
                     }
 
                     if (IsUseStopBack)
@@ -271,6 +275,11 @@ namespace ClientLib.urls
 
         private void MyWeb_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
+            // A page that finishes loading after StopPlay released the browser is ignored.
+            if (this.MyWeb == null)
+            {
+                return;
+            }
             try
             {
                 this.MyWeb.ScriptErrorsSuppressed = false;
@@ -299,8 +308,8 @@ namespace ClientLib.urls
 
         private void button1_Click(object sender, EventArgs e)
         {
-            // Back and forward act on the WebBrowser's own history. They use MyWeb, which is null
-            // after a StopPlay when IsUseVisible is set.
+            // Back and forward act on the WebBrowser's own history. StopPlay hides them when it
+            // releases MyWeb.
             this.MyWeb.GoBack();
         }
 
