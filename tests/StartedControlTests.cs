@@ -67,6 +67,42 @@ namespace ClientLib.Tests
         }
 
         [Fact]
+        public void OneWayTextAfterABackAndForthOneKeepsItsDirection()
+        {
+            var form = new Form();
+            var box = new PictureBox { Size = new Size(200, 60) };
+            form.Controls.Add(box);
+            form.Show();
+            var scroll = new ScrollTextX();
+            try
+            {
+                foreach (string option in new[] { "左右来回", "从左到右" })
+                {
+                    scroll.DrawString(new ClientSignleText { Option = option, Speed = 10, TextColor = Color.Red, TextBackColor = Color.Black,
+                        TextFont = new Font("DejaVu Sans", 20), textList = new System.Collections.Generic.List<string> { "II" } }, box, new SizeF(1, 1));
+                }
+                var shot = new Bitmap(box.Width, box.Height);
+                int last = -1;
+                bool back = false;
+                // Left to right the text only moves right, and starts again at the left edge.
+                Player.Until(() =>
+                {
+                    box.DrawToBitmap(shot, box.ClientRectangle);
+                    int now = Red(shot);
+                    back |= now >= 0 && last >= 0 && now < last && now > last - 100;
+                    last = now;
+                    return false;
+                }, 1500);
+                Assert.False(back);
+            }
+            finally
+            {
+                scroll.StopAny();
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void ImageSetShowsTheImagesALinkedVideoNamesThenResumesItsSchedule()
         {
             AxWindowsMediaPlayer.PassLength = 600;

@@ -53,11 +53,15 @@ namespace ClientLib.text
         /// <param name="textSizeF">文字大小</param>
         public void DrawString(ClientSignleText cst, PictureBox ctrl, SizeF textSizeF)
         {
-            // The Paint handler is attached only when the control changes, so calling DrawString
+            // The Paint handler is moved only when the control changes, so calling DrawString
             // again on the same PictureBox does not add a second handler, and the work area size
             // is only read then.
             if (this.ctrl == null || (!this.ctrl.Equals(ctrl)))
             {
+                if (this.ctrl != null)
+                {
+                    this.ctrl.Paint -= new PaintEventHandler(ctrl_Paint);
+                }
                 this.ctrl = ctrl;
                 ctrl.Paint += new PaintEventHandler(ctrl_Paint);
                 WorkHeight = ctrl.Height;
@@ -75,6 +79,13 @@ namespace ClientLib.text
             }
 
             this.cst = cst;
+            // The brush, font and frame buffer of the previous item are released.
+            if (textbr != null)
+            {
+                textbr.Dispose();
+                font.Dispose();
+                strMap.Dispose();
+            }
             //设置文字画刷
             textbr = new SolidBrush(cst.TextColor);
             //设置字体大小
@@ -119,9 +130,12 @@ namespace ClientLib.text
                 try
                 {
                     cst.Text = cst.textList[listIndex];
-                    SizeF fs = ctrl.CreateGraphics().MeasureString(cst.Text, font);
-                    StrWidth = fs.Width;
-                    StrHeight = fs.Height;
+                    using (Graphics g = ctrl.CreateGraphics())
+                    {
+                        SizeF fs = g.MeasureString(cst.Text, font);
+                        StrWidth = fs.Width;
+                        StrHeight = fs.Height;
+                    }
                 }
                 catch (Exception)
                 {
@@ -147,6 +161,8 @@ namespace ClientLib.text
             // each scrolling option then overrides the moving axis so the text starts just
             // off-screen.
             ypos = Math.Max(WorkHeight - StrHeight, 0) / 2;
+            // Only the back-and-forth options turn around at the list wrap.
+            isQh = false;
             switch (cst.Option)
             {
                 case "从左到右":

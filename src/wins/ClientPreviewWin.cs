@@ -275,7 +275,11 @@ namespace ClientLib.wins
                 }
             }
             // Polls every 3 seconds to hide or show the cursor depending on how long the input has
-            // been idle.
+            // been idle; the timer of the previous build is released.
+            if (timer != null)
+            {
+                timer.Dispose();
+            }
             timer = new System.Windows.Forms.Timer();
             timer.Interval = 3000;
             timer.Tick += new EventHandler(timer_Tick);
@@ -785,8 +789,9 @@ namespace ClientLib.wins
 
 
             // Every child is cast to ClientBaseControl; a child of any other type would throw the
-            // cast exception out of this loop.
-            foreach (ClientBaseControl cb in myPanel.Controls)
+            // cast exception out of this loop. It runs over a copy, as Dispose takes each child
+            // out of myPanel.Controls.
+            foreach (ClientBaseControl cb in new System.Collections.ArrayList(myPanel.Controls))
             {
                 try
                 {
@@ -973,7 +978,8 @@ namespace ClientLib.wins
             if (!GetLastInputInfo(ref vLastInputInfo))
                 return 0;
             else
-                return Environment.TickCount - (long)vLastInputInfo.dwTime;
+                // Both clocks wrap after about 49.7 days, so the difference is taken unsigned.
+                return (uint)Environment.TickCount - vLastInputInfo.dwTime;
         }
 
         private void ClientPreviewWin_FormClosing(object sender, FormClosingEventArgs e)

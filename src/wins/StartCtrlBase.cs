@@ -40,8 +40,14 @@ namespace ClientLib.wins
         }
         public void Stop()
         {
-            // Stop, dispose, then abort; each step has its own try so a failure in one does not
-            // skip the rest.
+            // Abort, stop, then dispose, so a start still running does not go on with a disposed
+            // control; each step has its own try so a failure in one does not skip the rest.
+            try
+            {
+                thread.Abort();
+            }catch(Exception ex){
+                ClientGlobalValues.ShowErrorMsg("关闭控件" + baseCtrl.Name + "线程失败:" + ex.Message);
+            }
             try{
                 baseCtrl.StopPlay("");
             }
@@ -51,12 +57,6 @@ namespace ClientLib.wins
                 baseCtrl.Dispose();
             }
             catch (Exception){}
-            try
-            {
-                thread.Abort();
-            }catch(Exception ex){
-                ClientGlobalValues.ShowErrorMsg("关闭控件" + baseCtrl.Name + "线程失败:" + ex.Message);
-            }
         }
 
 
