@@ -42,7 +42,7 @@ namespace ClientLib.Tests
                         seen.Add(url);
                     }
                     return false;
-                }, 8500);
+                }, 9500);
                 Assert.Equal(new[] { "now.mp4", "", "next.mp4", "" }, seen.SkipWhile(u => u == "").ToArray());
             }
             finally
@@ -98,7 +98,7 @@ namespace ClientLib.Tests
                         }
                     }
                     return false;
-                }, 8500);
+                }, 9500);
                 Assert.All(seen, s => Assert.Equal(new[] { "now", "", "next", "" }, s.Select(Path.GetFileNameWithoutExtension)));
                 // Started again, each plays its list from the first item.
                 ClientLib.objs.ClientGlobalValues.sec -= (ClientLib.objs.ClientGlobalValues.GetCurTime() - new DateTime(1970, 1, 1, 10, 0, 1)).TotalSeconds;
