@@ -183,7 +183,7 @@ namespace ClientLib.groupimg
                             // follows FList order, not the order in the string.
                             if (tlist.Count == strx.Length)
                             {
-                                PlayAnotherExcute((object)tlist);
+                                PlayAnotherExcute(tlist);
                                 return;
                             }
                         }
@@ -193,7 +193,7 @@ namespace ClientLib.groupimg
             // A partial match still plays. If nothing matches, nothing is called.
             if (tlist.Count > 0)
             {
-                PlayAnotherExcute((object)tlist);
+                PlayAnotherExcute(tlist);
             }
         }
         //停止另一个

@@ -463,7 +463,7 @@ namespace ClientLib.objs
             {
                 // Offsets fall to 0 as fors_i reaches wspeed, so the full image ends at the
                 // origin, entering from lower left.
-                gx.DrawImage(show_img, (float)((fors_i - wspeed) * width), (float)((wspeed - fors_i) * height), (float)picb.Width, (float)picb.Height);
+                gx.DrawImage(show_img, (float)((fors_i - wspeed) * width), (float)((wspeed - fors_i) * height), picb.Width, picb.Height);
             }
             catch (Exception ex)
             {
@@ -478,7 +478,7 @@ namespace ClientLib.objs
         {
             try
             {
-                gx.DrawImage(show_img, (float)((wspeed - fors_i) * width), (float)((wspeed - fors_i) * height), (float)picb.Width, (float)picb.Height);
+                gx.DrawImage(show_img, (float)((wspeed - fors_i) * width), (float)((wspeed - fors_i) * height), picb.Width, picb.Height);
             }
             catch (Exception ex)
             {
@@ -498,7 +498,7 @@ namespace ClientLib.objs
                 // Origin moves from the center to (0,0) while the size grows by one step per
                 // frame, e.g. wspeed 50 at frame 25 puts the origin at 25% of width and height
                 // with 50% size.
-                gx.DrawImage(show_img, (float)((double)(wspeed - fors_i) / (double)(2 * wspeed) * width), (float)((double)(wspeed - fors_i) / (double)(2 * wspeed) * height), (float)(fors_i * this.width), (float)(fors_i * this.height));
+                gx.DrawImage(show_img, (float)((double)(wspeed - fors_i) / (2 * wspeed) * width), (float)((double)(wspeed - fors_i) / (2 * wspeed) * height), (float)(fors_i * this.width), (float)(fors_i * this.height));
             }
             catch (Exception ex)
             {

@@ -233,8 +233,8 @@ namespace ClientLib.wins
 
             // Scale factor from the configured design size to the target size. For example, a 1920
             // design shown at 960 gives 0.5. A PWidth or PHeight of 0 would make this infinite.
-            float w = (float)(nwidth) / (float)myPanel.Size.Width;
-            float h = (float)(newheight) / (float)myPanel.Size.Height;
+            float w = (float)nwidth / myPanel.Size.Width;
+            float h = (float)newheight / myPanel.Size.Height;
             SizeF sizeF = new SizeF(w, h);
             backImgList = new List<MyBackImg>();
             foreach (ClientBaseControl cbc in cbl)
@@ -352,8 +352,8 @@ namespace ClientLib.wins
 
             myPanel.Size = new Size(int.Parse(myPanel.PWidth), int.Parse(myPanel.PHeight));
 
-            float w = (float)(nwidth) / (float)myPanel.Size.Width;
-            float h = (float)(newheight) / (float)myPanel.Size.Height;
+            float w = (float)nwidth / myPanel.Size.Width;
+            float h = (float)newheight / myPanel.Size.Height;
             SizeF sizeF = new SizeF(w, h);
             backImgList = new List<MyBackImg>();
             foreach (ClientBaseControl cbc in cbl)
@@ -432,8 +432,7 @@ namespace ClientLib.wins
 
                 foreach (string item in mpList)
                 {
-                    string strs = item;
-                    string[] strList = strs.Split(',');
+                    string[] strList = item.Split(',');
                     if (strList.Length > 2)
                     {
                         AllMyPanelForm ap = new AllMyPanelForm();
@@ -479,9 +478,9 @@ namespace ClientLib.wins
         //插入排序
         private void InsertSort(int i)
         {
-            AllMyPanelForm tmp = (AllMyPanelForm)(mypList[i]);
+            AllMyPanelForm tmp = mypList[i];
             int j;
-            for (j = i; j > 0 && tmp.stime < ((AllMyPanelForm)mypList[j - 1]).stime; j--)
+            for (j = i; j > 0 && tmp.stime < mypList[j - 1].stime; j--)
             {
                 mypList[j] = mypList[j - 1];
             }
@@ -683,8 +682,7 @@ namespace ClientLib.wins
         private DateTime GetCurTime()
         {
             //计算启动总秒数
-            DateTime ds = DateTime.Parse("1970-01-01 " + DateTime.Now.ToString("HH:mm:ss")).AddSeconds(ClientGlobalValues.sec);
-            return ds;
+            return DateTime.Parse("1970-01-01 " + DateTime.Now.ToString("HH:mm:ss")).AddSeconds(ClientGlobalValues.sec);
 
 
         }
@@ -692,9 +690,7 @@ namespace ClientLib.wins
         private DateTime GetPreViewCurTime()
         {
             //计算启动总秒数
-            DateTime ds = DateTime.Parse("1970-01-01 " + DateTime.Now.ToString("HH:mm:ss")).AddSeconds(ClientGlobalValues.sec);
-
-            return ds;
+            return DateTime.Parse("1970-01-01 " + DateTime.Now.ToString("HH:mm:ss")).AddSeconds(ClientGlobalValues.sec);
 
 
         }
@@ -729,8 +725,7 @@ namespace ClientLib.wins
         /// </summary>
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            Keys keyPressed = keyData;
-            switch (keyPressed)
+            switch (keyData)
             {
                 case Keys.Escape:
                     Close();
@@ -900,7 +895,7 @@ namespace ClientLib.wins
             {
                 try
                 {
-                    if (cb is ClientBaseControl && isClose == true)
+                    if (cb is ClientBaseControl && isClose)
                     {
                         isSilent = true;
                         ((ClientBaseControl)cb).CloseVoilum(null);

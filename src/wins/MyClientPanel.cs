@@ -203,8 +203,7 @@ namespace ClientLib.wins
         /// </summary>
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            Keys keyPressed = keyData;
-            switch (keyPressed)
+            switch (keyData)
             {
                 case Keys.Escape:
                     pw.Close();
