@@ -185,9 +185,7 @@ namespace ClientLib.wins
                 nwidth = myPanel.RWidth;
                 newheight = myPanel.RHeight;
 
-                Rectangle windowBounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
-
-                iw = windowBounds.Width;
+                iw = Screen.PrimaryScreen.Bounds.Width;
                 ih = Screen.PrimaryScreen.Bounds.Height;
 
                 if (iw > nwidth)
@@ -427,8 +425,7 @@ namespace ClientLib.wins
                     isRepeat = true;
                 }
 
-                string ms = amp.allPanelConfig;
-                string[] mpList = ms.Split(';');
+                string[] mpList = amp.allPanelConfig.Split(';');
 
                 foreach (string item in mpList)
                 {
